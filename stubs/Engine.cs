@@ -44,7 +44,7 @@ namespace UnityEngine
                 clone.gameObject = go;
                 go.components.Add(clone);
             }
-            go.transform.position = source.position;
+            go.transform.localPosition = source.localPosition;
             go.transform.localScale = source.localScale;
             foreach (Transform child in source)
                 Copy(child, go.transform);
@@ -105,8 +105,15 @@ namespace UnityEngine
         Transform parentTransform;
         Vector3 euler;
         internal List<Transform> children = new List<Transform>();
-        public Vector3 position;
+        internal Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
+
+        // Children move with their parent; rotation and scale are not passed on.
+        public Vector3 position
+        {
+            get => parent == null ? localPosition : parent.position + localPosition;
+            set => localPosition = parent == null ? value : value + parent.position * -1f;
+        }
 
         public Vector3 localEulerAngles
         {
