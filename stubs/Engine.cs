@@ -143,8 +143,12 @@ namespace UnityEngine
         internal bool awoken, started;
         internal List<(IEnumerator routine, int frame, float until)> routines = new List<(IEnumerator, int, float)>();
 
-        internal void Send(string message) =>
-            GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes)?.Invoke(this, null);
+        // An exception in a script is logged, and the player loop goes on, as in the engine.
+        internal void Send(string message)
+        {
+            try { GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes)?.Invoke(this, null); }
+            catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
+        }
 
         // Runs to the first yield at once; the player loop resumes it in a later frame.
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -155,7 +159,8 @@ namespace UnityEngine
 
         internal void Resume(IEnumerator routine)
         {
-            if (!routine.MoveNext()) return;
+            try { if (!routine.MoveNext()) return; }
+            catch (Exception e) { Debug.LogError(e); return; }
             float wait = routine.Current is WaitForSeconds w ? w.seconds : 0f;
             routines.Add((routine, Time.frameCount, Time.time + wait));
         }
