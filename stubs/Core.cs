@@ -108,8 +108,7 @@ namespace UnityEngine
         // The nearest active collider along the ray, by its bounds.
         public static bool Raycast(Ray ray, out RaycastHit hit)
         {
-            hit = EngineHost.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Collider>()
-                .Select(c => new RaycastHit { collider = c, distance = Distance(ray, c.bounds) })
+            hit = EngineHost.Live<Collider>().Select(c => new RaycastHit { collider = c, distance = Distance(ray, c.bounds) })
                 .Where(h => h.distance >= 0f).OrderBy(h => h.distance).FirstOrDefault();
             return hit.collider != null;
         }

@@ -50,8 +50,7 @@ namespace UnityEngine
             return go;
         }
 
-        public static T FindObjectOfType<T>() where T : Object =>
-            EngineHost.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Object => EngineHost.Live<T>().FirstOrDefault();
     }
 
     public class GameObject : Object
@@ -217,7 +216,8 @@ namespace UnityEngine
             pointerOverUI = false;
         }
 
-        static List<T> Live<T>() =>
+        // The components of the objects active in the hierarchy.
+        internal static List<T> Live<T>() =>
             objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToList();
 
         static void ResumeRoutines(MonoBehaviour b)
