@@ -113,6 +113,10 @@ public class MahjongController : MonoBehaviour
     {
         yield return new WaitForSeconds(matchDelay);
 
+        // A right click during the delay undoes the pick, so the pair stays on the board.
+        if (firstSelected != a || secondSelected != b)
+            yield break;
+
         // Matched tiles are listed before destruction so IsTileFree and clicks skip them while
         // Destroy is still pending.
         matchedTiles.Add(a);
@@ -148,6 +152,10 @@ public class MahjongController : MonoBehaviour
 
     void SetHighlight(GameObject tile, bool active)
     {
+        // A right click during the delay may already have cleared the selection.
+        if (tile == null)
+            return;
+
         Transform highlight = tile.transform.Find("Highlight");
         if (highlight != null)
             highlight.gameObject.SetActive(active);
@@ -197,10 +205,11 @@ public class MahjongController : MonoBehaviour
             }
 
             // Links oder rechts auf gleicher Höhe
-            if (Mathf.Abs(dz) < checkDistance && dyAbs < tileHalfHeight + otherHalfHeight - overlapOffset)
+            if (Mathf.Abs(dz) < checkDistance && dyAbs < tileHalfHeight + otherHalfHeight - overlapOffset
+                && dxAbs < tileHalfWidth + otherHalfWidth + overlapOffset)
             {
-                // The side checks ignore x distance, so any tile in the same layer and row region
-                // counts as a neighbour, however far away it is.
+                // Only a tile that touches this one, up to a gap of overlapOffset, counts as a
+                // neighbour.
                 if (otherPos.x < pos.x)
                     blockedLeft = false;
                 else if (otherPos.x > pos.x)

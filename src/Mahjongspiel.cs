@@ -280,7 +280,7 @@ public class Mahjongspiel : MonoBehaviour
 
         // The first layer sits on the top face of the board, assuming the board's local scale
         // equals its world size on z.
-        float zStart = boardTransform.position.z + (boardTransform.localScale.z * 0.5f) + baseZOffset;
+        float zStart = (boardTransform.localScale.z * 0.5f) + baseZOffset;
 
         for (int z = 0; z < layers.Count; z++)
         {

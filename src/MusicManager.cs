@@ -12,6 +12,7 @@ public class MusicManager : MonoBehaviour
     public AudioSource[] tracks;
     private int currentTrack = 0;
     private bool isMuted = false;
+    private bool isPaused = false;
     private float[] originalVolumes;
 
     // Slider für Lautstärke
@@ -49,7 +50,7 @@ public class MusicManager : MonoBehaviour
         AudioSource track = tracks[currentTrack];
 
         // Track automatisch wechseln, falls fertig
-        if (!track.isPlaying && track.time >= track.clip.length)
+        if (!track.isPlaying && !isPaused)
         {
             Next();
         }
@@ -63,6 +64,7 @@ public class MusicManager : MonoBehaviour
         if (!tracks[currentTrack].isPlaying)
         {
             tracks[currentTrack].Play();
+            isPaused = false;
         }
     }
 
@@ -74,6 +76,7 @@ public class MusicManager : MonoBehaviour
         if (tracks[currentTrack].isPlaying)
         {
             tracks[currentTrack].Pause();
+            isPaused = true;
         }
     }
 
@@ -86,6 +89,7 @@ public class MusicManager : MonoBehaviour
         // Wraps around: with 3 tracks, index 2 goes back to 0.
         currentTrack = (currentTrack + 1) % tracks.Length;
         tracks[currentTrack].Play();
+        isPaused = false;
 
         // Lautstärkezustand berücksichtigen
         if (isMuted)

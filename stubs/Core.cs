@@ -167,11 +167,7 @@ namespace UnityEngine
         public float time;
         public bool isPlaying { get; private set; }
 
-        public void Play()
-        {
-            if (time >= clip.length) time = 0f;
-            isPlaying = true;
-        }
+        public void Play() => isPlaying = true;
 
         public void Pause() => isPlaying = false;
 
@@ -184,8 +180,9 @@ namespace UnityEngine
         internal void Advance(float deltaTime)
         {
             if (!isPlaying) return;
-            time = Math.Min(time + deltaTime, clip.length);
-            isPlaying = time < clip.length;
+            // As in the engine, a clip that plays to its end stops and goes back to its start.
+            time += deltaTime;
+            if (time >= clip.length) Stop();
         }
     }
 

@@ -20,7 +20,7 @@ public class MahjongTests : Player
         Place(t[1], 0.5f, 0f, 1);
         Place(t[2], -2f, 3f, 0);
         Place(t[3], -1f, 3f, 0);
-        Place(t[4], 3f, 3f, 0);
+        Place(t[4], 0f, 3f, 0);
         Place(t[5], 3f, -3f, 0);
         Assert.Equal(new[] { false, true, true, false, true, true }, t.Select(spiel.IsTileFree));
     }
@@ -41,8 +41,10 @@ public class MahjongTests : Player
     [Fact]
     public void NewGameFromTheMenuDealsAtOnceAndShowsTheHud()
     {
+        game.scene.board.position = new Vector3(0f, 0f, 1f);
         Do("press NewGame");
         Assert.Equal(88, spiel.spawnedTiles.Count);
+        Assert.Equal(1.4f, spiel.spawnedTiles.Min(t => t.transform.position.z), 3);
         Assert.True(Shown("HudNewGame"));
         Assert.False(Shown("NewGame"));
     }
@@ -100,6 +102,14 @@ public class MahjongTests : Player
         Do("wait 0.2");
         Assert.Equal(new[] { t[1], t[2] }, spiel.spawnedTiles.OrderBy(tile => tile.transform.position.x));
         Assert.True(t[0] == null && t[3] == null);
+        Name(t[1], "B");
+        Name(t[2], "B");
+        Click(t[1]);
+        Click(t[2]);
+        Click(t[2], "rclick");
+        Do("wait 0.6");
+        Assert.Equal(2, spiel.spawnedTiles.Count);
+        Assert.True(Selected(t[1]));
     }
 
     [Fact]
@@ -114,6 +124,12 @@ public class MahjongTests : Player
         Do("wait 0.6");
         Assert.False(Selected(t[0]) || Selected(t[3]));
         Assert.Equal(4, spiel.spawnedTiles.Count);
+        Click(t[0]);
+        Click(t[3]);
+        Click(t[3], "rclick");
+        Do("wait 0.6");
+        Click(t[0]);
+        Assert.True(Selected(t[0]));
     }
 
     [Fact]
