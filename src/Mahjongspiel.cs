@@ -172,7 +172,7 @@ public class Mahjongspiel : MonoBehaviour
     }
 
 
-    // Neue Change 13.3 -Step Zwei - Board gleich voll auffüllen.
+    // Board gleich voll auffüllen.
     public void LoesbaresBrett()
     {
         // Only the light prefab list is checked here, but dealing draws from the active set.
@@ -318,7 +318,6 @@ public class Mahjongspiel : MonoBehaviour
             (list[i], list[j]) = (list[j], list[i]);
         }
     }
-    // Change 13.3 Ende Step ZWei
 
 
 
