@@ -200,7 +200,7 @@ public class Mahjongspiel : MonoBehaviour
             // With an odd total the last position stays empty, for example 8x8 + 5x5 = 89 tiles
             // gives 44 pairs.
             var paare = paaregenerieren(totalTiles);
-            mischpossitionen(positions);
+            mischpositionen(positions);
 
             int index = 0;
             foreach (var paar in paare)
@@ -263,15 +263,15 @@ public class Mahjongspiel : MonoBehaviour
     private List<(GameObject, GameObject)> paaregenerieren(int totalTiles)
     {
         int paare = totalTiles / 2;
-        var paaarLste = new List<(GameObject, GameObject)>();
+        var paarListe = new List<(GameObject, GameObject)>();
 
         for (int i = 0; i < paare; i++)
         {
             var prefab = aktiveTilePrefabs[Random.Range(0, aktiveTilePrefabs.Count)];
-            paaarLste.Add((prefab, prefab));
+            paarListe.Add((prefab, prefab));
         }
 
-        return paaarLste;
+        return paarListe;
     }
     private List<Vector3> positiongenerieren()
     {
@@ -284,16 +284,16 @@ public class Mahjongspiel : MonoBehaviour
 
         for (int z = 0; z < layers.Count; z++)
         {
-            var layout = layers[z].rows;
-            var layout2 = layers[z].cols;
+            var rows = layers[z].rows;
+            var cols = layers[z].cols;
 
-            float extentX = (layout2 - 1) * tileWidth;
-            float extentY = (layout - 1) * tileHeight;
+            float extentX = (cols - 1) * tileWidth;
+            float extentY = (rows - 1) * tileHeight;
             float currentZ = zStart + (z * layerHeight);
 
-            for (int y = 0; y < layout; y++)
+            for (int y = 0; y < rows; y++)
             {
-                for (int x = 0; x < layout2; x++)
+                for (int x = 0; x < cols; x++)
                 {
                     // The grid is centred on the board: with 8 columns of width 1, x runs from
                     // -3.5 to 3.5.
@@ -309,7 +309,7 @@ public class Mahjongspiel : MonoBehaviour
 
         return result;
     }
-    private void mischpossitionen(List<Vector3> list)
+    private void mischpositionen(List<Vector3> list)
     {
         // Fisher–Yates shuffle: each position order is equally likely.
         for (int i = list.Count - 1; i > 0; i--)
@@ -375,7 +375,7 @@ public class Mahjongspiel : MonoBehaviour
                 return;
             }
         }
-        // Wenn max­Versuche erreicht sind, wird das letzte Ergebnis akzeptiert
+        // Wenn maxAttempts erreicht sind, wird das letzte Ergebnis akzeptiert
     }
 
     private void Shuffle(List<GameObject> list)
