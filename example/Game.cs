@@ -118,10 +118,10 @@ public class Game
                 if (child.gameObject.activeSelf) Console.WriteLine("  " + Describe(child.gameObject));
         }
         Console.WriteLine($"Board: {scene.spiel.spawnedTiles.Count} tiles, angle {scene.board.localEulerAngles.y:0.#}");
+        float bottom = scene.board.position.z + scene.board.localScale.z / 2f + scene.spiel.baseZOffset;
         foreach (var tile in scene.spiel.spawnedTiles)
         {
             Vector3 p = ScreenPoint(tile);
-            float bottom = scene.board.position.z + scene.board.localScale.z / 2f + scene.spiel.baseZOffset;
             int layer = (int)Math.Round((tile.transform.position.z - bottom) / scene.spiel.layerHeight);
             Console.WriteLine($"  {tile.name} at {p.x:0} {p.y:0}, layer {layer}" +
                 (scene.controller.IsTileFree(tile) ? ", free" : ", blocked") +
